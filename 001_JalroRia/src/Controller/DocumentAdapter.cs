@@ -7,7 +7,7 @@ using JalroRia.Model;
 
 using Microsoft.Win32;
 using PMSDefinitions;
-using Log = JalroRia.ALS.LoadConfig.Log;
+using static JalroRia.ALS.LoadConfig;
 using READERDEMO;
 
 namespace JalroRia.Controller

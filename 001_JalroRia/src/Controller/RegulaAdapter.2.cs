@@ -6,15 +6,12 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using static READERDEMO.RPRM;
-using static READERDEMO.RFID_SCENARIO;
+using READERDEMO;
 
 namespace JalroRia.Controller
 {
-    public class RegulaAdapter
+    public partial class RegulaAdapter
     {
-        private READERDEMO.RegulaReader m_RegulaReader;
-
         private void SaveByRawImage(String fullPath)
         {
             try

@@ -7,9 +7,7 @@ using JalroRia.ALS;
 using JalroRia.Model;
 using Newtonsoft.Json;
 using RestSharp;
-using JalroRia.Helper;
 
-using IO = JalroRia.Helper.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
 

@@ -8,10 +8,8 @@ using JalroRia.Model;
 
 namespace JalroRia.Controller
 {
-    public class RegulaAdapter
+    public partial class RegulaAdapter
     {
-        private RegulaReader m_RegulaReader;
-
        
         private void MRZProcessing()
         {

@@ -1,5 +1,3 @@
-using PMSDefinitions.CommandException;
-using PMSDefinitions.Structures;
 using READERDEMO;
 using System.Drawing.Imaging;
 using System.Transactions;

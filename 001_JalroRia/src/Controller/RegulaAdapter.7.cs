@@ -4,7 +4,6 @@ using READERDEMO;
 using System;
 using System.Drawing;
 using System.IO;
-using JalroRia.Daemon;
 using static JalroRia.ALS.LoadConfig;
 
 namespace JalroRia.Controller

@@ -1,5 +1,4 @@
 using Dapper;
-using DataImportToERA.Model;
 using JalroRia.ALS;
 using JalroRia.Model;
 using READERDEMO;

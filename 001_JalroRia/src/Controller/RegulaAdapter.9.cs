@@ -3,10 +3,8 @@ using System.IO;
 using System.Net.Http;
 using Dapper;
 using RestSharp.Serialization.Xml;
-using JalroRia.PMSEndpoints;
 using JalroRia.Model;
 using JalroRia.ALS;
-using JalroRia.Reader;
 
 namespace JalroRia.Controller
 {

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml;
-using static PMSDefinitions.PassportModel;
 
 namespace JalroRia.Controller
 {
@@ -14,6 +13,19 @@ namespace JalroRia.Controller
         private RegulaReader m_RegulaReader;
 
         public event EventHandler OnDataReady;
+
+        public RegulaAdapter()
+        {
+            m_RegulaReader = new RegulaReader();
+            m_RegulaReader.OnResultReady += m_RegulaReader_OnResultReady;
+            m_RegulaReader.OnRFIDRequest += m_RegulaReader_OnRFIDRequest;
+            m_RegulaReader.OnNotificationRFID += rr_OnNotificationRFID;
+            m_RegulaReader.OnNotificationOptical += rr_OnNotificationOptical;
+            m_RegulaReader.OnProcessingFinished += rr_OnProcessingFinished;
+            OnDataReady += rr_OnDataReady;
+            m_RegulaReader.Connect();
+            LoadConfig.Log.Debug("Сканер подключен!");
+        }
 
         public void ReConnect()
         {

@@ -1,0 +1,28 @@
+using JalroRia.Controller;
+using READERDEMO;
+using Xunit;
+
+namespace JalroRia.Tests
+{
+    public class ServiceTests
+    {
+        [Fact]
+        public void Go_InEcviConnectsTheReader_InEdelweissTheLicenceRefusesAndNoScannerIsMade()
+        {
+            TestEnv.ClearLog();
+            var ecvi = new Worker();
+            ecvi.Go();
+            var scaner = TestEnv.Field<RegulaAdapter>(ecvi, "_scaner");
+            Assert.True(TestEnv.Field<RegulaReader>(scaner, "m_RegulaReader").Connected);
+            ecvi.Out();
+
+            using (TestEnv.Setting("HMAType", "Edelweiss"))
+            {
+                var edelweiss = new Worker();
+                edelweiss.Go();
+                Assert.Null(TestEnv.Field<RegulaAdapter>(edelweiss, "_scaner"));
+                Assert.True(TestEnv.Logged("Неверный лицензионный ключ!"));
+            }
+        }
+    }
+}
