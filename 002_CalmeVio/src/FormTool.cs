@@ -108,7 +108,7 @@ namespace CalmeVio
             using (Bitmap bmp = new Bitmap(new MemoryStream(Convert.FromBase64String(richTextBox_Status.Text))))
             {
                 var fileName = "ScanImg_" + DateTime.Now.ToString("yyyy-MM-dd_HH.mm.ss") + ".jpeg";
-                var file = LoadConfig.GetSaveDirPath() + "\\X_" + fileName;
+                var file = Path.Combine(LoadConfig.GetSaveDirPath(), "X_" + fileName);
                 bmp.Save(file, ImageFormat.Jpeg);
 
                 richTextBox_Status.Clear();

@@ -176,12 +176,19 @@ namespace READERDEMO
         {
             // A document counts as placed once the folder has changed and then stayed the same for
             // one tick, so a copy still in progress is not taken.
-            var now = Signature();
-            var settled = now == _seen;
-            _seen = now;
-            if (settled && now != _taken && now.Length > 0)
+            try
             {
-                GetImages();
+                var now = Signature();
+                var settled = now == _seen;
+                _seen = now;
+                if (settled && now != _taken && now.Length > 0)
+                {
+                    GetImages();
+                }
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine($"READERDEMO: {e}");
             }
         }
 

@@ -10,8 +10,7 @@ namespace JalroRia.Tests
         public void Go_InEcviConnectsTheReader_InEdelweissTheLicenceRefusesAndNoScannerIsMade()
         {
             TestEnv.ClearLog();
-            var ecvi = new Worker();
-            ecvi.Go();
+            var ecvi = TestEnv.StartWorker(out _);
             var scaner = TestEnv.Field<RegulaAdapter>(ecvi, "_scaner");
             Assert.True(TestEnv.Field<RegulaReader>(scaner, "m_RegulaReader").Connected);
             ecvi.Out();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
@@ -7,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using JalroRia.ALS;
 using JalroRia.Controller;
+using JalroRia.Model;
 using Serilog;
 using Serilog.Core;
 using Serilog.Events;
@@ -33,8 +35,64 @@ namespace JalroRia.Tests
             DocumentAdapter.GetHMASystem();
         }
 
-        public static string Glass => Directory.CreateDirectory(ConfigurationManager.AppSettings["ReaderDemoFolder"]).FullName;
         public static string EcviStore => ConfigurationManager.AppSettings["EcviStandInStore"];
+
+        /// <summary>
+        /// A started Worker whose reader has a glass of its own, so that no other test's reader
+        /// takes what is put there.
+        /// </summary>
+        public static Worker StartWorker(out string glass)
+        {
+            glass = NewGlass();
+            var worker = new Worker();
+            worker.Go();
+            return worker;
+        }
+
+        /// <summary>Points the readers made from now on at a new, empty glass.</summary>
+        public static string NewGlass()
+        {
+            var glass = Path.Combine(Path.GetTempPath(), "glass-" + Guid.NewGuid().ToString("N"));
+            Setting("ReaderDemoFolder", glass);
+            return glass;
+        }
+
+        /// <summary>Puts a sample document from samples/ on the glass.</summary>
+        public static void Place(string glass, string sample)
+        {
+            foreach (var file in Directory.GetFiles(Path.Combine("samples", sample)))
+            {
+                File.Copy(file, Path.Combine(glass, Path.GetFileName(file)), true);
+            }
+        }
+
+        public static int EcviScanCount() => Directory.GetFiles(EcviStore, "scan-*.json").Length;
+
+        /// <summary>Waits up to ten seconds for the Ecvi stand-in to receive a scan after the first count ones.</summary>
+        public static ScanerData WaitEcviScan(int count)
+        {
+            for (var i = 0; i < 100 && EcviScanCount() <= count; i++) Thread.Sleep(100);
+            var last = Directory.GetFiles(EcviStore, "scan-*.json").OrderBy(f => f).LastOrDefault();
+            return EcviScanCount() > count ? ScanerData.FromJson(File.ReadAllText(last)) : null;
+        }
+
+        /// <summary>Runs the action with the hotel system replaced by a list that keeps what is sent.</summary>
+        public static List<ScanerData> Sent(Action action)
+        {
+            var field = typeof(DocumentAdapter).GetField("_hma", BindingFlags.Static | BindingFlags.NonPublic);
+            var hma = field.GetValue(null);
+            var sent = new Capture();
+            field.SetValue(null, sent);
+            try { action(); }
+            finally { field.SetValue(null, hma); }
+            return sent.Scans;
+        }
+
+        private class Capture : IHMASystem
+        {
+            public readonly List<ScanerData> Scans = new List<ScanerData>();
+            public void SendToHMA(ScanerData scanerData) => Scans.Add(scanerData);
+        }
 
         /// <summary>Forgets the log so far.</summary>
         public static void ClearLog()

@@ -793,9 +793,129 @@ namespace JalroRia.Controller
             }
         }
 
+        /// <summary>
+        /// A foreign citizen's passport: names are read in their Latin (lcid 0) variant, as in
+        /// TextFieldsProcessing for 103012, and the migration code is fixed at 103012.
+        /// </summary>
         public static void AliensPassport(DocFields fields, string fullDocName, string scaner_data, byte[] photo, string ledColor, string image_guid = "")
         {
-            Log.Error("НЕ РЕАЛИЗОВАНО!!!");
+            try
+            {
+                Log.Debug("Разбор AliensPassport");
+                var result = new DocumentData {Led_Color = ledColor};
+
+                foreach (var field in fields.ListVerifiedFields.PFieldMaps)
+                {
+                    switch ((eVisualFieldType)field.WFieldType)
+                    {
+                        //ft_Issuing_State_Code	Код страны выдавшей документ
+                        case eVisualFieldType.ft_Issuing_State_Code:
+                            if (field.WLcid == 0)
+                                result.Issuing_State_Code = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Document_Number	Серия и номер документа
+                        case eVisualFieldType.ft_Document_Number:
+                            if (field.WLcid == 0)
+                                result.Document_Number = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Document_Series	Серия документа
+                        case eVisualFieldType.ft_Document_Series:
+                            if (field.WLcid == 0)
+                                result.Document_Series = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Date_of_Expiry	Дата окончания срока действия
+                        case eVisualFieldType.ft_Date_of_Expiry:
+                            if (field.WLcid == 0)
+                                result.Date_of_Expiry = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Date_of_Issue	Дата выдачи
+                        case eVisualFieldType.ft_Date_of_Issue:
+                            if (field.WLcid == 0)
+                                result.Date_of_Issue = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Date_of_Birth	Дата рождения
+                        case eVisualFieldType.ft_Date_of_Birth:
+                            if (field.WLcid == 0)
+                                result.DateOfBirth = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Place_of_Birth	Место рождения
+                        case eVisualFieldType.ft_Place_of_Birth:
+                            if (field.WLcid == 0)
+                                result.Place_of_Birth_Lat = RegulaAdapter.GetFieldValue(field);
+                            else
+                                result.Place_of_Birth_Ino = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Surname	Фамилия
+                        case eVisualFieldType.ft_Surname:
+                            if (field.WLcid == 0)
+                                result.Surname = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Given_Names	Имя
+                        case eVisualFieldType.ft_Given_Names:
+                            if (field.WLcid == 0)
+                                result.FirstName = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Nationality	Гражданство
+                        case eVisualFieldType.ft_Nationality:
+                            if (field.WLcid == 0)
+                                result.Nationality = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Sex	Пол
+                        case eVisualFieldType.ft_Sex:
+                            if (field.WLcid == 0)
+                                result.Sex = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Nationality_Code	Код гражданства
+                        case eVisualFieldType.ft_Nationality_Code:
+                            if (field.WLcid == 0)
+                                result.Nationality_Code = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Authority_Code	Код органа выдачи
+                        case eVisualFieldType.ft_Authority_Code:
+                            if (field.WLcid == 0)
+                                result.Authority_Code = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Authority	Орган выдачи
+                        case eVisualFieldType.ft_Authority:
+                            result.Authority_Foreign = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Passport_Number	Серия и номер документа [visa, ino]
+                        case eVisualFieldType.ft_Passport_Number:
+                            if (field.WLcid == 0)
+                                result.Passport_Number = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Booklet_Number	Номер документа
+                        case eVisualFieldType.ft_Booklet_Number:
+                            if (field.WLcid == 0)
+                                result.Document_Number_Only = RegulaAdapter.GetFieldValue(field);
+                            break;
+                        //ft_Issuing_State_Name	Наименование страны выдавшей документ
+                        case eVisualFieldType.ft_Issuing_State_Name:
+                            if (field.WLcid == 0)
+                                result.Issuing_State_Name = RegulaAdapter.GetFieldValue(field);
+                            break;
+                    }
+                }
+
+                var scanerData = new ScanerData
+                {
+                    HotelId = LoadConfig.GetEcviHotelId(),
+                    FmsDocTypeCode = 103012,
+                    DocTypeFullDescription = fullDocName,
+                    TransactionId = fields.Info.TransactionId,
+                    Data = result,
+                    ScanData = scaner_data,
+                    Photo = photo,
+                    LedColor = ledColor,
+                    DeviceLabelNumber = fields.Info.DeviceLabelNumber,
+                    ImageGuid = image_guid
+                };
+                _hma.SendToHMA(scanerData);
+            }
+            catch (Exception e)
+            {
+                Log.Error(e, "Сбой при заполнении полей паспорта иностранного гражданина!");
+            }
         }
 
         /// <summary>

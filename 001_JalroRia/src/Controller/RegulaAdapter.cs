@@ -322,7 +322,7 @@ namespace JalroRia.Controller
                     Directory.CreateDirectory(defaultSaveDirPath);
                 }
                 LoadConfig.Log.Debug("Включен режим сохранения изображений. Директория для сканов: {D}", defaultSaveDirPath);
-                imgPath = defaultSaveDirPath + @"\" + imgName;
+                imgPath = Path.Combine(defaultSaveDirPath, imgName);
             }
             else
             {
