@@ -1,3 +1,4 @@
+using Dapper;
 using JalroRia.Controller;
 using READERDEMO;
 using Xunit;
@@ -16,11 +17,15 @@ namespace JalroRia.Tests
             ecvi.Out();
 
             using (TestEnv.Setting("HMAType", "Edelweiss"))
+            using (var db = DatabaseTests.Db())
             {
+                var since = db.ExecuteScalar<int>("select coalesce(max(ID), 0) from ServiceRegistration");
                 var edelweiss = new Worker();
                 edelweiss.Go();
                 Assert.Null(TestEnv.Field<RegulaAdapter>(edelweiss, "_scaner"));
                 Assert.True(TestEnv.Logged("Неверный лицензионный ключ!"));
+                edelweiss.Out();
+                Assert.Equal(new[] { "LicBad", "Out" }, db.Query<string>("select Description from ServiceRegistration where ID > ? order by ID", new { since }));
             }
         }
     }
