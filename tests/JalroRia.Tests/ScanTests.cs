@@ -16,10 +16,13 @@ namespace JalroRia.Tests
         {
             var worker = TestEnv.StartWorker(out var glass);
             TestEnv.Place(glass, "passport-rf-text");
+            File.WriteAllText(Path.Combine(glass, "status.txt"), "CheckStatusMRZ=1\nBAC=2\n");
             var before = TestEnv.EcviScanCount();
+            TestEnv.ClearLog();
             worker.DoScan();
 
             var scan = TestEnv.WaitEcviScan(before);
+            Assert.True(TestEnv.WaitLogged("BAC = 2") && TestEnv.Logged("CheckStatusMRZ = 1"));
             Assert.Equal(103008, scan.FmsDocTypeCode);
             Assert.Equal(("Иванов", "Иван", "Иванович"), (scan.Data.Surname, scan.Data.FirstName, scan.Data.FathersName));
             Assert.Equal(("4509", "123456"), (scan.Data.Document_Series, scan.Data.Document_Number_Only));
