@@ -105,7 +105,7 @@ namespace READERDEMO
             lock (_lock)
             {
                 _taken = _seen = Signature();
-                foreach (var file in Directory.GetFiles(_folder).Where(f => Path.GetFileName(f) != ResponseFile))
+                foreach (var file in GlassFiles())
                 {
                     files[Path.GetFileName(file)] = File.ReadAllBytes(file);
                 }
@@ -194,9 +194,12 @@ namespace READERDEMO
 
         private string Signature()
         {
-            return string.Join("|", Directory.GetFiles(_folder).Where(f => Path.GetFileName(f) != ResponseFile).OrderBy(f => f)
+            return string.Join("|", GlassFiles().OrderBy(f => f)
                 .Select(f => $"{Path.GetFileName(f)}:{new FileInfo(f).Length}:{File.GetLastWriteTimeUtc(f).Ticks}"));
         }
+
+        /// <summary>The document's files: everything in the folder but the reader's own answer.</summary>
+        private IEnumerable<string> GlassFiles() => Directory.GetFiles(_folder).Where(f => Path.GetFileName(f) != ResponseFile);
 
         private static int ResultType(string fileName)
         {
