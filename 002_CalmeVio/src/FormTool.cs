@@ -8,6 +8,7 @@ using JalroRia.Controller;
 using System.IO;
 using JalroRia.ALS;
 using System.Drawing.Imaging;
+using Newtonsoft.Json;
 
 namespace CalmeVio
 {
@@ -105,14 +106,21 @@ namespace CalmeVio
 
         private void btn_SaveImage_Click(object sender, EventArgs e)
         {
-            using (Bitmap bmp = new Bitmap(new MemoryStream(Convert.FromBase64String(richTextBox_Status.Text))))
+            try
             {
-                var fileName = "ScanImg_" + DateTime.Now.ToString("yyyy-MM-dd_HH.mm.ss") + ".jpeg";
-                var file = Path.Combine(LoadConfig.GetSaveDirPath(), "X_" + fileName);
-                bmp.Save(file, ImageFormat.Jpeg);
+                using (Bitmap bmp = new Bitmap(new MemoryStream(Convert.FromBase64String(richTextBox_Status.Text))))
+                {
+                    var fileName = "ScanImg_" + DateTime.Now.ToString("yyyy-MM-dd_HH.mm.ss") + ".jpeg";
+                    var file = Path.Combine(LoadConfig.GetSaveDirPath(), "X_" + fileName);
+                    bmp.Save(file, ImageFormat.Jpeg);
 
-                richTextBox_Status.Clear();
-                richTextBox_Status.AppendText(file);
+                    richTextBox_Status.Clear();
+                    richTextBox_Status.AppendText(file);
+                }
+            }
+            catch (Exception ex)
+            {
+                richTextBox_Status.AppendText(ex.Message);
             }
         }
 
@@ -123,7 +131,7 @@ namespace CalmeVio
             string a2 = Convert.ToBase64String(PMSTool.Enc(textBox_A2.Text, key, key));
             string a3 = Convert.ToBase64String(PMSTool.Enc(textBox_A3.Text, key, key));
 
-            string strDataJson = $@"{{""a1"":""{a1}"",""a2"":""{a2}"",""a3"":""{a3}""}}";
+            string strDataJson = JsonConvert.SerializeObject(new { a1, a2, a3 });
             File.WriteAllText("params.json", strDataJson);
         }
     }

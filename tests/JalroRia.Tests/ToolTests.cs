@@ -81,12 +81,15 @@ namespace JalroRia.Tests
         }
 
         [Fact]
-        public void SaveImage_WritesTheBoxAsJpegUnderSavePath()
+        public void SaveImage_WritesTheBoxAsJpegUnderSavePath_StatusTextIsNoImage()
         {
             var saveDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scans-" + Guid.NewGuid().ToString("N"))).FullName;
             using (TestEnv.Setting("SavePath", saveDir))
             using (var form = Open(out _))
             {
+                Press(form, "btn_SaveImage_Click");
+                Assert.Empty(Directory.GetFiles(saveDir));
+
                 Status(form).Text = Png();
                 Press(form, "btn_SaveImage_Click");
 
