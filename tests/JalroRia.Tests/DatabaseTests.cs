@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Dapper;
 using JalroRia.ALS;
 using JalroRia.Controller;
@@ -45,7 +46,7 @@ namespace JalroRia.Tests
         private static string NewNumber() => (Guid.NewGuid().GetHashCode() & 0xFFFFFF).ToString("D8");
 
         [Fact]
-        public void Polling_MarksAndDispatchesPendingCommands_LeavesExpiredAndTakenOnes()
+        public void Polling_MarksAndDispatchesPendingCommands_LeavesExpiredAndTakenOnes_StopsAtOut()
         {
             using (var db = Db())
             {
@@ -53,13 +54,18 @@ namespace JalroRia.Tests
                 db.Execute("insert into INTERFACE_MESSAGE (INTERFACEID, CODEID, MESSAGESTATUS, APPMODULEID, CREATEDATETIME) values (102, 31, -1, 1, now() - interval '2 hours'), (102, 31, 5, 1, now())");
                 var pending = db.ExecuteScalar<int>("insert into INTERFACE_MESSAGE (INTERFACEID, CODEID, MESSAGESTATUS, APPMODULEID) values (102, 77, -1, 1) returning ID");
                 TestEnv.ClearLog();
-                Worker worker;
+                SybaseAdapter.CheckConnection();
+                db.Query("select pg_terminate_backend(pid) from pg_stat_activity where usename = 'galtedor' and pid <> pg_backend_pid()");
+                Assert.False(SybaseAdapter.CheckConnection());
                 using (TestEnv.Setting("DataBaseInterval", "1"))
                 {
-                    worker = TestEnv.StartWorker(out _);
+                    var worker = TestEnv.StartWorker(out _);
+                    Assert.True(TestEnv.WaitLogged("Получен необрабатываемый код команды: 77"));
+                    worker.Out();
+                    // A poll still running when Out came does not start the timer again.
+                    typeof(Worker).GetMethod("DataBaseWorkerWatcher", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(worker, new object[] { null, null });
+                    Assert.False(TestEnv.Field<System.Timers.Timer>(worker, "_controlDBTimer").Enabled);
                 }
-                Assert.True(TestEnv.WaitLogged("Получен необрабатываемый код команды: 77"));
-                worker.Out();
 
                 var rows = db.Query<(int id, int status, string text)>("select ID, MESSAGESTATUS, ErrorText from INTERFACE_MESSAGE order by ID").ToList();
                 Assert.Equal((pending, 0, $"PROCESSING cur. Id = {pending} <{Environment.MachineName}>"), rows.Single(r => r.id == pending));

@@ -27,8 +27,8 @@ namespace JalroRia.Tests
         [Fact]
         public void TravelPassportFirstName_IsSplitIntoNameAndPatronymic()
         {
-            var two = Proxy(103007, new DocumentData { FirstName = "IVAN PETROVICH", FathersName = "X" });
-            var three = Proxy(103007, new DocumentData { FirstName = "ANNA MARIA LUISA" });
+            var two = Proxy(103007, new DocumentData { Nationality_Code = "RUS", FirstName = "IVAN PETROVICH", FathersName = "X" });
+            var three = Proxy(103007, new DocumentData { Nationality_Code = "RUS", FirstName = "ANNA MARIA LUISA" });
             var passport = Proxy(103008, new DocumentData { FirstName = "ИВАН ПЕТР", FathersName = "ИВАНОВИЧ" });
 
             Assert.Equal(("IVAN", "PETROVICH"), (two.FirstName, two.Patronymic));

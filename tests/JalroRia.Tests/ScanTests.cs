@@ -98,6 +98,10 @@ namespace JalroRia.Tests
             var response = File.ReadAllText(Path.Combine(glass, "rfid-response.xml"));
             Assert.Contains("<PA_Certificate><Data><![CDATA[AQID]]></Data></PA_Certificate>", response);
             Assert.DoesNotContain("SODcert", response);
+
+            File.WriteAllText(Path.Combine(glass, "rfid-request.xml"), "<SDK_Request Type=\"TA_Signature\"><Challenge/></SDK_Request>");
+            worker.DoScan();
+            Assert.Contains("<TA_Signature><Data>", File.ReadAllText(Path.Combine(glass, "rfid-response.xml")));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using Dapper;
+using JalroRia.ALS;
 using JalroRia.Controller;
 using READERDEMO;
 using Xunit;
@@ -10,6 +11,7 @@ namespace JalroRia.Tests
         [Fact]
         public void Go_InEcviConnectsTheReader_InEdelweissTheLicenceRefusesAndNoScannerIsMade()
         {
+            Assert.Equal((10 * 1024 * 1024, 31), (LoadConfig.GetLogMaxSize(), LoadConfig.GetRetainedCount()));
             TestEnv.ClearLog();
             var ecvi = TestEnv.StartWorker(out _);
             var scaner = TestEnv.Field<RegulaAdapter>(ecvi, "_scaner");

@@ -298,10 +298,8 @@ namespace JalroRia.ALS
             // A failed parse sets LogMaxSize to 0, replacing the 10 MB default.
             if (strConfPar != null) int.TryParse(strConfPar, out LogMaxSize);
 
-            // The result is multiplied by 1000 whatever the source, so the default gives
-            // 10485760000, which overflows int; with the default unchecked context the value
-            // wraps.
-            return (LogMaxSize * 1000);
+            // The size is in bytes, for example the default 10485760 is 10 MB.
+            return LogMaxSize;
         }
 
         //*************************************************************************************
@@ -374,8 +372,7 @@ namespace JalroRia.ALS
             if (strConfPar != null)
                 int.TryParse(strConfPar, out retainedCount);
 
-            // The count is multiplied by 1000, so the default 31 becomes 31000 retained files.
-            return (retainedCount * 1000);
+            return retainedCount;
         }
 
         //*************************************************************************************

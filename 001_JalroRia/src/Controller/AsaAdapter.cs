@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.Odbc;
 using System.Linq;
 using Dapper;
+using JalroRia.ALS;
 using PMSDefinitions;
 using Serilog;
 
@@ -10,7 +11,8 @@ namespace JalroRia.Controller
 {
     /// <summary>
     /// This is the base for PMS adapters. It owns a single shared ODBC connection, and every query
-    /// method logs its failures and returns a default value instead of throwing.
+    /// method logs its failures and returns a default value instead of throwing; GetDbVersion,
+    /// which checks the connection, also rethrows.
     /// </summary>
     public abstract class AsaAdapter
     {
@@ -98,13 +100,14 @@ namespace JalroRia.Controller
             try
             {
                 // This reopens the existing connection object. A new one is built only when Conn
-                // is null or already open.
+                // is null or already open, and then the old one is released.
                 if (Conn != null && Conn.State != ConnectionState.Open)
                 {
                     Conn.Open();
                     Log?.Information("Соединение с БД восстановлено!");
                     return;
                 }
+                Conn?.Dispose();
                 Conn = GetPmsConnecton();
                 Conn.Open();
                 Log?.Information("Соединение с БД восстановлено!");
@@ -121,12 +124,13 @@ namespace JalroRia.Controller
             {
                 const string sql = "SELECT @@version";
                 // QuerySingle throws unless exactly one row comes back. That case is logged here
-                // and "" is returned.
+                // and rethrown, so that CheckConnection sees the failure.
                 res = Conn.QuerySingle<string>(sql);
             }
             catch (Exception e)
             {
                 Log?.Error(e, "Сбой при попытке получить версию СУБД!");
+                throw;
             }
             return res;
         }
@@ -137,11 +141,12 @@ namespace JalroRia.Controller
             {
                 // ODBC binds '?' markers by position, so the members of this anonymous object must
                 // stay in the same order as the RegService arguments. Their names are not matched.
-                Conn.Query("select RegService(?, ?, ?, ?, ?, ?, ?)",
+                res = Conn.ExecuteScalar<int>("select RegService(?, ?, ?, ?, ?, ?, ?)",
                         new
                         {
                             serviceType = 138,
                             hostName = System.Net.Dns.GetHostEntry("").HostName,
+                            ipAddress = LoadConfig.GetLocalIp(),
                             processId = 0,
                             status,
                             description = $"Интерфейс с {EasyCfg.Type}",
@@ -153,7 +158,6 @@ namespace JalroRia.Controller
             {
                 Log?.Error(odbcExp, "Сбой при регистрации службы!");
             }
-            // res is never assigned from the query, so this always returns 0.
             return res;
         }
         public void GaltedorLogEvent(int eventId, string eventInfo, string eventInfoEng)

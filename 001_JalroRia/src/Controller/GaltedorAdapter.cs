@@ -109,11 +109,10 @@ namespace JalroRia.Controller
                         regulaData.FmsIdentityDocCode = 103012;
                     }
 
-                    // Checks the scanner's code, not the remapped one, so a first name like "IVAN
-                    // PETROVICH" splits into first name and patronymic even for non-RUS holders.
-                    // With three or more words only the first is kept and the patronymic stays
-                    // unset.
-                    if ((pd.FmsDocTypeCode == 103007) && firstName != null && firstName.Contains(' '))
+                    // Checks the remapped code, so a first name like "IVAN PETROVICH" splits into
+                    // first name and patronymic only for RUS holders. With three or more words only
+                    // the first is kept and the patronymic stays unset.
+                    if ((regulaData.FmsIdentityDocCode == 103007) && firstName != null && firstName.Contains(' '))
                     {
                         regulaData.FirstName = firstName.Split(' ')[0];
                         if (firstName.Split(' ').Length == 2)

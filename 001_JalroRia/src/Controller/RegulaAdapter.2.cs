@@ -50,9 +50,9 @@ namespace JalroRia.Controller
                         Image = baseImage,
                         DeviceLabelNumber = eActType
                     };
-                    // Info is read without a null check. If TransactionID is present but not a
-                    // valid GUID, it is ignored and TransactionId keeps its default.
-                    if (jsonNode.Info.TransactionID != null)
+                    // If TransactionID is present but not a valid GUID, it is ignored and
+                    // TransactionId keeps its default.
+                    if (jsonNode.Info?.TransactionID != null)
                     {
                         if (Guid.TryParse((String)jsonNode.Info.TransactionID, out Guid TransactionId))
                         {
@@ -70,6 +70,7 @@ namespace JalroRia.Controller
                         MemoryStream ms = new MemoryStream(bytes);
                         Bitmap img = new Bitmap(ms);
                         img.Save(fullPath, ImageFormat.Jpeg);
+                        img.Dispose();
                     }
                 }
             }

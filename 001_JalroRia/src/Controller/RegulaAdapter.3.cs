@@ -71,10 +71,7 @@ namespace JalroRia.Controller
                                     };
 
 
-                                    // Info is dereferenced without a null check here, so a missing
-                                    // Info throws and ends in the catch with the result reset to
-                                    // empty.
-                                    if (converter.Info.TransactionID !=null)
+                                    if (converter.Info != null && converter.Info.TransactionID !=null)
                                     {
                                         LoadConfig.Log.Debug("TransactionID = {X}", converter.Info.TransactionID);
                                         // An unparsable TransactionID leaves the scan unlinked and
@@ -104,6 +101,7 @@ namespace JalroRia.Controller
                                     {
                                         Bitmap bitmap = new Bitmap(new MemoryStream(Convert.FromBase64String(imageString)));
                                         bitmap.Save(fullPath, ImageFormat.Jpeg);
+                                        bitmap.Dispose();
                                           LoadConfig.Log.Debug("Сохранение скана: {X}", fullPath);
                                     }
                                  

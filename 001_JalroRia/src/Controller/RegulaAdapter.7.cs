@@ -47,7 +47,10 @@ namespace JalroRia.Controller
                 {
                     // The page-image portrait is rescaled to a fixed 238x310; the chip portrait
                     // above keeps its own size.
-                    ret = new Bitmap(new Bitmap(new MemoryStream((byte[])imageData1)), new Size(238, 310));
+                    using (Bitmap page = new Bitmap(new MemoryStream((byte[])imageData1)))
+                    {
+                        ret = new Bitmap(page, new Size(238, 310));
+                    }
                 }
             }
             return ret;

@@ -48,7 +48,7 @@ namespace JalroRia.Controller
                 if (iCount > 0)
                 {
                     for (int i = 0; i < iCount; i++)
-                        new Bitmap(new MemoryStream(m_RegulaReader.GetReaderFileImage(i)));
+                        new Bitmap(new MemoryStream(m_RegulaReader.GetReaderFileImage(i))).Dispose();
                 }
 
                 //// Document_Type
@@ -148,7 +148,7 @@ namespace JalroRia.Controller
                         // Any other value is treated as image bytes.
                         if (!(image is System.DBNull))
                         {
-                            new Bitmap(new MemoryStream(image));
+                            new Bitmap(new MemoryStream(image)).Dispose();
                         }
                     }
                 }
@@ -163,7 +163,7 @@ namespace JalroRia.Controller
                         var image = m_RegulaReader.GetRFIDGraphicsBitmapByFieldType(201); //IDC_PORTRAIT=201 
                         if (!(image is System.DBNull))
                         {
-                            new Bitmap(new MemoryStream(image));
+                            new Bitmap(new MemoryStream(image)).Dispose();
                         }
                     }
                 }
@@ -216,6 +216,7 @@ namespace JalroRia.Controller
                                             // missing, that throws even when the image itself is
                                             // valid.
                                             Bitmap bmp = new Bitmap(new MemoryStream(System.Convert.FromBase64String((node.FirstChild as XmlCDataSection).Value)));
+                                            bmp.Dispose();
                                         }
                                     }
                                     //// etalon
@@ -226,6 +227,7 @@ namespace JalroRia.Controller
                                         if (node.FirstChild is XmlCDataSection)
                                         {
                                             Bitmap bmp = new Bitmap(new MemoryStream(System.Convert.FromBase64String((node.FirstChild as XmlCDataSection).Value)));
+                                            bmp.Dispose();
                                         }
                                     }
                                     jndex++;
@@ -254,6 +256,7 @@ namespace JalroRia.Controller
                                             // catch.
                                             string sVisibility = one.GetElementsByTagName("PercentValue").Item(0).InnerText;
                                             Bitmap bmp = new Bitmap(new MemoryStream(System.Convert.FromBase64String((node.FirstChild as XmlCDataSection).Value)));
+                                            bmp.Dispose();
                                         }
                                     }
                                     //// etalon
@@ -262,6 +265,7 @@ namespace JalroRia.Controller
                                         if (node.FirstChild is XmlCDataSection)
                                         {
                                             Bitmap bmp = new Bitmap(new MemoryStream(System.Convert.FromBase64String((node.FirstChild as XmlCDataSection).Value)));
+                                            bmp.Dispose();
                                         }
                                     }
                                     jndex++;

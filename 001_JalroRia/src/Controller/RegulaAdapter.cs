@@ -202,6 +202,7 @@ namespace JalroRia.Controller
                             newDocElement.AppendChild(newDataNode);
                             // save TA_Signature in the root node
                             document.DocumentElement.AppendChild(newDocElement);
+                            m_RegulaReader.RFID_ResponseXML = document.InnerXml;
                         }
                         break;
                 }

@@ -9,14 +9,15 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using static System.Environment;
 
 namespace JalroRia.Controller
 {
     /// <summary>
     /// Static holder for one shared ODBC connection that every database call here goes through.
-    /// Members share it without locking, so callers from the poll timer and from scan handlers use
-    /// the same connection.
+    /// Callers from the poll timer and from scan handlers use the same connection, so the members
+    /// that touch it run one at a time.
     /// </summary>
     public static class SybaseAdapter
     {
@@ -78,10 +79,10 @@ namespace JalroRia.Controller
         }
 
         /// <summary>
-        /// Returns true only when the version query runs without throwing. GetDbVersion catches its
-        /// own errors and returns "", so a dead connection that a reconnect cannot fix still gives
-        /// true here.
+        /// Returns true only when the version query runs without throwing. When it throws, a
+        /// reconnect is tried and false is returned.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static Boolean CheckConnection()
         {
             Boolean res = false;
@@ -112,6 +113,7 @@ namespace JalroRia.Controller
             return res;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static string GetDbVersion()
         {
             String res = ""; 
@@ -122,15 +124,17 @@ namespace JalroRia.Controller
             catch (Exception e)
             {
                 LoadConfig.Log.Error(e, "Сбой при попытке получить версию СУБД!");
+                throw;
             }
             return res;
         }
 
         /// <summary>
         /// A non-null connection that is not Open is reopened in place. Otherwise a new connection
-        /// replaces Conn, which also covers an already Open one. Returns false and logs when
-        /// opening throws.
+        /// replaces Conn, which also covers an already Open one; the old one is released. Returns
+        /// false and logs when opening throws.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static Boolean TryRecconnectToDb()
         {
             Boolean reconnect = false;
@@ -144,6 +148,7 @@ namespace JalroRia.Controller
                 }
                 else
                 {
+                    Conn?.Dispose();
                     Conn = GetPmsConnecton();
                     Conn.Open();
                     LoadConfig.Log.Information("Соединение с БД восстановлено!");
@@ -161,6 +166,7 @@ namespace JalroRia.Controller
         /// The procedure may return several rows. Only the last one is kept, and "" comes back when
         /// it returns no rows or fails.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static String GetHotelLicInfo() 
         {
             String res = "";
@@ -185,6 +191,7 @@ namespace JalroRia.Controller
         /// </summary>
         /// <param name="galtedorInterId">_cIdSysGaltedorReg</param>
         /// <returns></returns>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static String GetInterfaceCode(int galtedorInterId)
         {
             string res = "";
@@ -205,6 +212,7 @@ namespace JalroRia.Controller
         /// Returns 0 both when there is nothing queued and when the query fails, so callers must
         /// treat a value of 0 or less as "no command".
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static int GetFirstMessageId()
         {
             int messageId = 0;
@@ -230,6 +238,7 @@ namespace JalroRia.Controller
         /// When no row matches, QueryFirst throws and the exception is logged. The empty instance
         /// made above is then returned, so the result is never null.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static InterfaceMessage GetInterfaceMessageData(int tableId)
         {
             InterfaceMessage im = new InterfaceMessage();
@@ -243,6 +252,7 @@ namespace JalroRia.Controller
             }
             return im;
         }
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void SavePhoto_Dbg(Bitmap img)
         {
             try
@@ -262,12 +272,12 @@ namespace JalroRia.Controller
         /// existing rows. A registration stamp updates the address or stages it. Any other page
         /// inserts a new guest row.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void SaveRegulaData(DbRequlaProxy data)
         {
             try
             {
-                // GetDbVersion never throws, so this catch and the reconnect it guards are not
-                // reached. A broken connection shows up later as a failed query.
+                // A failed version query means a broken connection: it is reopened before saving.
                 GetDbVersion();
             }
             catch (Exception e)
@@ -305,7 +315,7 @@ namespace JalroRia.Controller
                 }
                 catch (Exception e)
                 {
-                    LoadConfig.Log.Debug(e, "Сбой при попытке сохранить данные второй страницы паспорта РФ!");
+                    LoadConfig.Log.Error(e, "Сбой при попытке сохранить данные второй страницы паспорта РФ!");
                 }
             }
             else if (data.IdentityDocName.Contains("Registration Stamp #1"))
@@ -429,6 +439,7 @@ namespace JalroRia.Controller
         /// ?Name? are Dapper pseudo-positional, so each is bound by property name from data in the
         /// order it appears.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void SaveAllRegulaData(DbRequlaProxy data)
         {           
             try
@@ -446,6 +457,7 @@ namespace JalroRia.Controller
         /// <summary>
         /// Scales the image to 238x310 whatever its aspect ratio, so other shapes are distorted.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void SavePhoto_Dbg_ReSize(Bitmap img)
         {
             try
@@ -453,6 +465,7 @@ namespace JalroRia.Controller
                 Bitmap img2 = new Bitmap(img, new System.Drawing.Size(238, 310));
                 MemoryStream ms = new MemoryStream();
                 img2.Save(ms, ImageFormat.Jpeg);
+                img2.Dispose();
                 Byte[] photo = ms.ToArray();
                 Conn.Execute("update PERMANENTGUEST set Photo = ? where ID = 1", new { Photo = photo }, null, null, System.Data.CommandType.Text);
             }
@@ -462,6 +475,7 @@ namespace JalroRia.Controller
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void GaltedorLogEvent(int eventId, string eventInfo, string eventInfoEng)
         {
             try
@@ -482,15 +496,16 @@ namespace JalroRia.Controller
         }
 
         /// <summary>
-        /// Always returns 0, whether the registration succeeded or failed. 138 is the same module
+        /// Returns what RegService returns, or 0 when the registration fails. 138 is the same module
         /// number that Worker checks the licence with.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static int RegSrv(string status)
         {
             int rez = 0;
             try
             {
-                Conn.Query("select RegService(?, ?, ?, ?, ?, ?, ?)", new { NumOperation = 138, WorkStation = System.Net.Dns.GetHostEntry("").HostName, IPAddress = LoadConfig.GetLocalIp(), PortNumber = 0, Description = status, Title = "Интерфейс с IS-Passport", AppModuleId = LoadConfig.GetScanAppModuleId() }, null, true, null, System.Data.CommandType.Text);
+                rez = Conn.ExecuteScalar<int>("select RegService(?, ?, ?, ?, ?, ?, ?)", new { NumOperation = 138, WorkStation = System.Net.Dns.GetHostEntry("").HostName, IPAddress = LoadConfig.GetLocalIp(), PortNumber = 0, Description = status, Title = "Интерфейс с IS-Passport", AppModuleId = LoadConfig.GetScanAppModuleId() }, null, null, System.Data.CommandType.Text);
             }
             catch (Exception e)
             {
@@ -502,6 +517,7 @@ namespace JalroRia.Controller
         /// Adds the machine name so the status shows which host took the command. Exceptions are
         /// not caught here and go to the caller.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void SetStatusCmdById(int Id, int stCode, string stMsg)
         {
             string stMessage = stMsg + " <" + MachineName + ">";

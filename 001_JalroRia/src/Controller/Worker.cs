@@ -13,6 +13,7 @@ namespace JalroRia.Controller
     {
         private RegulaAdapter _scaner;
         protected Timer _controlDBTimer;
+        private bool _polling;
 
         public Worker()
         {
@@ -22,8 +23,9 @@ namespace JalroRia.Controller
                 {
                     _controlDBTimer = new Timer();
                     _controlDBTimer.Interval = LoadConfig.GetDataBaseInterval();
-                    // The timer fires once per start, and the handler restarts it in finally.
-                    // Polls therefore never overlap, and the gap counts from the end of each run.
+                    // The timer fires once per start, and the handler restarts it in finally
+                    // unless Out has stopped polling. Polls therefore never overlap, and the gap
+                    // counts from the end of each run.
                     _controlDBTimer.AutoReset = false;
                     _controlDBTimer.Enabled = false;
                     _controlDBTimer.Elapsed += DataBaseWorkerWatcher;
@@ -64,7 +66,10 @@ namespace JalroRia.Controller
             }
             finally
             {
-                _controlDBTimer?.Start();
+                lock (_controlDBTimer)
+                {
+                    if (_polling) _controlDBTimer.Start();
+                }
             }
         }
 
@@ -90,6 +95,7 @@ namespace JalroRia.Controller
                 // avoids a null reference.
                 if (LoadConfig.GetDataBaseInterval() > 0)
                 {
+                    _polling = true;
                     _controlDBTimer.Enabled = true;
                 }
                 
@@ -126,8 +132,7 @@ namespace JalroRia.Controller
         }
         
         /// <summary>
-        /// An AutoReset-off timer that is mid-run will still call Start in its finally, so polling
-        /// can resume after this returns.
+        /// A poll that is mid-run when this is called does not start the timer again.
         /// </summary>
         public void Out()
         {
@@ -136,7 +141,11 @@ namespace JalroRia.Controller
                 LoadConfig.Log.Error("Работа завершена!");
                 if (LoadConfig.GetDataBaseInterval() > 0)
                 {
-                    _controlDBTimer.Enabled = false;
+                    lock (_controlDBTimer)
+                    {
+                        _polling = false;
+                        _controlDBTimer.Enabled = false;
+                    }
                 }
                 if (LoadConfig.GetHMAType().Equals("Edelweiss"))
                 {
