@@ -20,7 +20,7 @@ if [ ! -s "$data/PG_VERSION" ]; then
     as_owner "'$bin/initdb' -D '$data' -U postgres -A trust -E UTF8 >/dev/null"
 fi
 if ! as_owner "'$bin/pg_ctl' -D '$data' status >/dev/null"; then
-    as_owner "'$bin/pg_ctl' -D '$data' -w -l '$data/server.log' -o \"-p $port -k /tmp -c listen_addresses=localhost\" start >/dev/null"
+    as_owner "'$bin/pg_ctl' -D '$data' -w -l '$data/server.log' -o \"-p $port -k $data -c listen_addresses=localhost\" start >/dev/null"
 fi
 
 psql="psql -X -q -v ON_ERROR_STOP=1 -h localhost -p $port -U postgres"
