@@ -1,7 +1,7 @@
 #!/bin/bash
 # STAND-IN for the hotel database (Sybase SQL Anywhere over ODBC, DSN Galtedor32), which can't be
 # had here: starts a PostgreSQL server of its own on localhost (port 5433, data in /tmp/jalroria-pg
-# unless PGPORT / JALRORIA_PGDATA say otherwise) and loads schema.sql into the database "galtedor".
+# unless PGPORT / JALRORIA_PGDATA say otherwise) if none answers there yet, and loads schema.sql into the database "galtedor".
 # The programs reach it through ODBC (odbc-postgresql) with the OdbcConnStr setting.
 # PostgreSQL refuses to run as root, so as root the server runs as the postgres user.
 set -e
@@ -19,7 +19,7 @@ if [ ! -s "$data/PG_VERSION" ]; then
     [ "$(id -u)" = 0 ] && chown postgres "$data"
     as_owner "'$bin/initdb' -D '$data' -U postgres -A trust -E UTF8 >/dev/null"
 fi
-if ! as_owner "'$bin/pg_ctl' -D '$data' status >/dev/null"; then
+if ! "$bin/pg_isready" -q -h localhost -p "$port"; then
     as_owner "'$bin/pg_ctl' -D '$data' -w -l '$data/server.log' -o \"-p $port -k $data -c listen_addresses=localhost\" start >/dev/null"
 fi
 
