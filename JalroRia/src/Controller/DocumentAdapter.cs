@@ -221,21 +221,21 @@ namespace JalroRia.Controller
                             }
                             else if (fieldList.lcid == 0)
                             {
-                                var test = fieldList.value;
+                                var authorityCode = fieldList.value;
                                 if (LoadConfig.GetLogOnCode().Equals("007"))
-                                    Log.Debug("Код органа выдачи: {X}", test);
+                                    Log.Debug("Код органа выдачи: {X}", authorityCode);
 
                                 // The raw value is stored first, so the result still holds it when
                                 // the reformatting condition below does not apply.
-                                result.Authority_Code = test;
-                                if ((test.Length == 6) && (docCode == 103008))
+                                result.Authority_Code = authorityCode;
+                                if ((authorityCode.Length == 6) && (docCode == 103008))
                                 {
                                     // A six-character authority code read from the Latin (lcid 0)
                                     // field of a Russian passport is rewritten with a hyphen after
                                     // the third character, so "770001" becomes "770-001". Codes of
                                     // any other length, or from other document codes, are passed
                                     // through as read.
-                                    result.Authority_Code = test.Substring(0, 3) + "-" + test.Substring(3);
+                                    result.Authority_Code = authorityCode.Substring(0, 3) + "-" + authorityCode.Substring(3);
                                     if (LoadConfig.GetLogOnCode().Equals("007"))
                                         Log.Debug("Преобразовали Код органа выдачи в: {X}", result.Authority_Code);
                                 }

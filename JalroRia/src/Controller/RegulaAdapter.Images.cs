@@ -25,7 +25,7 @@ namespace JalroRia.Controller
             var result = "";
             try
             {
-                dynamic converter;
+                dynamic jsonNode;
                 // The numeric arguments select the images result from the reader; a null reply
                 // means there is nothing to save.
                 dynamic jsonResult = m_RegulaReader.CheckReaderResultJSON(37, 0, 0);
@@ -35,13 +35,13 @@ namespace JalroRia.Controller
                     return result;
                 }
                 LoadConfig.Log.Debug("Выполняется обработка RPRM_ResultType_Images.");
-                converter = JsonConvert.DeserializeObject(jsonResult);
-                dynamic images = converter.Images;
+                jsonNode = JsonConvert.DeserializeObject(jsonResult);
+                dynamic images = jsonNode.Images;
                 string deviceLabelNumber = "";
                 // Device label stays empty when Info or the label is absent.
-                if (converter.Info != null &&(converter.Info.DeviceLabelNumber != null))
+                if (jsonNode.Info != null &&(jsonNode.Info.DeviceLabelNumber != null))
                 {
-                    deviceLabelNumber = (string) converter.Info.DeviceLabelNumber;
+                    deviceLabelNumber = (string) jsonNode.Info.DeviceLabelNumber;
                 }
                 if (images != null && images.fieldList != null)
                 {
@@ -71,12 +71,12 @@ namespace JalroRia.Controller
                                     };
 
 
-                                    if (converter.Info != null && converter.Info.TransactionID !=null)
+                                    if (jsonNode.Info != null && jsonNode.Info.TransactionID !=null)
                                     {
-                                        LoadConfig.Log.Debug("TransactionID = {X}", converter.Info.TransactionID);
+                                        LoadConfig.Log.Debug("TransactionID = {X}", jsonNode.Info.TransactionID);
                                         // An unparsable TransactionID leaves the scan unlinked and
                                         // the result unchanged.
-                                        if (Guid.TryParse((string)converter.Info.TransactionID, out var transactionId))
+                                        if (Guid.TryParse((string)jsonNode.Info.TransactionID, out var transactionId))
                                         {
                                             scaner.TransactionId = transactionId;
                                             result = transactionId.ToString();

@@ -19,15 +19,15 @@ namespace JalroRia.Controller
             {
                 return;
             }
-            dynamic m_BackLight = m_RegulaReader.CheckReaderResultJSON(3, 0, 0);
+            dynamic mrzJson = m_RegulaReader.CheckReaderResultJSON(3, 0, 0);
             // The raw JSON is logged only when the configured log-on code equals "007".
             if(LoadConfig.GetLogOnCode().Equals("007"))
             {
-                LoadConfig.Log.Debug("Прочитана информация с MRZ зоны: " + m_BackLight);
+                LoadConfig.Log.Debug("Прочитана информация с MRZ зоны: " + mrzJson);
             }
             // The same JSON string is parsed into a structured result, which is always logged with
             // Serilog destructuring.
-            var parsedResult = TextFieldsResult.FromJson(m_BackLight);
+            var parsedResult = TextFieldsResult.FromJson(mrzJson);
             LoadConfig.Log.Debug("{@X}", parsedResult);
         }
 
@@ -37,10 +37,10 @@ namespace JalroRia.Controller
             {
                 return;
             }
-            dynamic m_DeviceInfo = m_RegulaReader.CheckReaderResultJSON(31, 0, 0);
+            dynamic deviceInfoJson = m_RegulaReader.CheckReaderResultJSON(31, 0, 0);
             if(LoadConfig.GetLogOnCode().Equals("007"))
             {
-                LoadConfig.Log.Debug("Информация об устройстве: " + m_DeviceInfo);
+                LoadConfig.Log.Debug("Информация об устройстве: " + deviceInfoJson);
             }            
         }
 

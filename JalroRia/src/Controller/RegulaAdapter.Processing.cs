@@ -32,7 +32,7 @@ namespace JalroRia.Controller
 
             var fileText = File.ReadAllText("params.json");
             dynamic cfgs;
-            string dllURL = "", serviceUsername = "", servicePassword = "";
+            string serviceUrl = "", serviceUsername = "", servicePassword = "";
             byte[] imageData;
 
             if (fileText.Length > 0)
@@ -41,18 +41,18 @@ namespace JalroRia.Controller
 
                 if (cfgs.a1 != null)
                 {
-                    dllURL = ((string)cfgs.a1);
+                    serviceUrl = ((string)cfgs.a1);
                 }
-                var IV32x16 = System.Text.Encoding.ASCII.GetBytes(PmsMD5Hash.GetMd5Hash(dllURL).ToUpper().Substring(9, 16));
+                var key = System.Text.Encoding.ASCII.GetBytes(PmsMD5Hash.GetMd5Hash(serviceUrl).ToUpper().Substring(9, 16));
 
                 if (cfgs.a2 != null)
                 {
-                    serviceUsername = PMSTool.Dec(Convert.FromBase64String((string)cfgs.a2), IV32x16, IV32x16);
+                    serviceUsername = PMSTool.Dec(Convert.FromBase64String((string)cfgs.a2), key, key);
                 }
 
                 if (cfgs.a3 != null)
                 {
-                    servicePassword = PMSTool.Dec(Convert.FromBase64String((string)cfgs.a3), IV32x16, IV32x16);
+                    servicePassword = PMSTool.Dec(Convert.FromBase64String((string)cfgs.a3), key, key);
                 }
             }
             else
@@ -62,7 +62,7 @@ namespace JalroRia.Controller
 
             }
 
-            LoadConfig.Log.Debug("Попытка отправить скан на: {X}", dllURL);
+            LoadConfig.Log.Debug("Попытка отправить скан на: {X}", serviceUrl);
             imageData = Convert.FromBase64String(image);
 
             using (var client = new HttpClient())
@@ -76,7 +76,7 @@ namespace JalroRia.Controller
 
                     var content = new ByteArrayContent(imageData);
 
-                    var response = client.PostAsync(dllURL, content).Result;
+                    var response = client.PostAsync(serviceUrl, content).Result;
 
                     if (response.IsSuccessStatusCode)
                     {
@@ -98,7 +98,7 @@ namespace JalroRia.Controller
                     LoadConfig.Log.Error(e, "Сбой при попытке отправить скан и получить image_guid.");
                 }
             }
-            LoadConfig.Log.Debug("Cкан отправлен на: {X} с image_guid = {Y}", dllURL, image_guid);
+            LoadConfig.Log.Debug("Cкан отправлен на: {X} с image_guid = {Y}", serviceUrl, image_guid);
             return image_guid;
 
         }

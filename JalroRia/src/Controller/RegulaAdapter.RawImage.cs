@@ -31,10 +31,10 @@ namespace JalroRia.Controller
                 // jsonObj is the raw JSON string. It is parsed here, and the same unparsed string
                 // is also forwarded as ScanData.
                 dynamic jsonNode = JsonConvert.DeserializeObject(jsonObj);
-                String eActType = "";
+                String deviceLabelNumber = "";
                 if (jsonNode.Info?.DeviceLabelNumber != null)
                 {
-                    eActType = (String)jsonNode.Info.DeviceLabelNumber;
+                    deviceLabelNumber = (String)jsonNode.Info.DeviceLabelNumber;
                 }
                 // With no RawImageContainer nothing is sent or saved, and nothing is logged.
                 if (jsonNode.RawImageContainer != null)
@@ -48,7 +48,7 @@ namespace JalroRia.Controller
                         DocTypeFullDescription = "Image",
                         ScanData = jsonObj,
                         Image = baseImage,
-                        DeviceLabelNumber = eActType
+                        DeviceLabelNumber = deviceLabelNumber
                     };
                     // If TransactionID is present but not a valid GUID, it is ignored and
                     // TransactionId keeps its default.

@@ -55,10 +55,10 @@ namespace JalroRia.Controller
                 iCount = m_RegulaReader.IsReaderResultTypeAvailable(8);
                 if (iCount > 0)
                 {
-                    var xmlobject = m_RegulaReader.CheckReaderResultJSON(8, 0, 0);
-                    LoadConfig.Log.Debug(xmlobject);
-                    Console.WriteLine(xmlobject);
-                    var docType = DocType.FromJson(xmlobject);
+                    var json = m_RegulaReader.CheckReaderResultJSON(8, 0, 0);
+                    LoadConfig.Log.Debug(json);
+                    Console.WriteLine(json);
+                    var docType = DocType.FromJson(json);
 
                     if (docType.CandidatesList.Count > 0)
                     {
@@ -127,9 +127,9 @@ namespace JalroRia.Controller
                     }
                     // The same result type is fetched a second time as JSON, so the raw payload
                     // reaches both the log and the console.
-                    var xmlobject = m_RegulaReader.CheckReaderResultJSON(15, 0, 0);
-                    LoadConfig.Log.Debug(xmlobject);
-                    Console.WriteLine(xmlobject);
+                    var json = m_RegulaReader.CheckReaderResultJSON(15, 0, 0);
+                    LoadConfig.Log.Debug(json);
+                    Console.WriteLine(json);
                 }
 
 

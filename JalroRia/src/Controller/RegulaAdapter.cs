@@ -71,9 +71,9 @@ namespace JalroRia.Controller
             {
                 // GetNamedItem returns null when the Type attribute is absent, so reading
                 // InnerText then throws NullReferenceException.
-                var Type = elements.Item(0).Attributes.GetNamedItem("Type").InnerText;
+                var requestType = elements.Item(0).Attributes.GetNamedItem("Type").InnerText;
 
-                switch (Type)
+                switch (requestType)
                 {
                     case "PA_Resources":
                         // PA_Resources requeest for Passive Authentication service

@@ -67,8 +67,8 @@ namespace JalroRia.Controller
             OdbcConnection conn = null;
             try
             {
-                string constrictionString = LoadConfig.GetOdbcConnectionString();
-                conn = new OdbcConnection(constrictionString); 
+                string connectionString = LoadConfig.GetOdbcConnectionString();
+                conn = new OdbcConnection(connectionString); 
                 return conn;
             }
             catch (Exception e)
