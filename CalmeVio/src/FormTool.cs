@@ -100,8 +100,7 @@ namespace CalmeVio
 
         private void btn_ManualDrive_Click(object sender, EventArgs e)
         {
-            var res = richTextBox_Status.Text;
-            agent?.ManualDrive("Russian Federation - Passport (2006)", 222L, res);
+            agent?.ManualDrive("Russian Federation - Passport (2006)", 222L, richTextBox_Status.Text);
         }
 
         private void btn_SaveImage_Click(object sender, EventArgs e)

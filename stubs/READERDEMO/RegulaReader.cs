@@ -24,13 +24,7 @@ namespace READERDEMO
     public delegate void NotificationHandler(int ACode, int AValue);
     public delegate void ProcessingFinishedHandler();
 
-    public interface IRegulaReader
-    {
-        string CheckReaderResultJSON(int AType, int AIndex, int AOutput);
-        string CheckReaderResultXML(int AType, int AIndex, int AOutput);
-    }
-
-    public class RegulaReader : IRegulaReader
+    public class RegulaReader
     {
         private const string ResponseFile = "rfid-response.xml";
         private readonly string _folder;

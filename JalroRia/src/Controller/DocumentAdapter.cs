@@ -23,7 +23,6 @@ namespace JalroRia.Controller
         static DocumentAdapter()
         {
             var type = LoadConfig.GetHMAType();
-            var type1 = LoadConfig.GetReaderResultType();
             switch (type)
             {
                 case "Edelweiss":
@@ -1037,8 +1036,7 @@ namespace JalroRia.Controller
             // upper-case value like "ИВАНОВ" becomes "Иванов". A hyphenated or multi-word value
             // keeps its later parts in lower case, so "ИВАНОВА-ПЕТРОВА" becomes "Иванова-петрова".
             // Null or empty input is returned unchanged by the check above.
-            string transformed = char.ToUpper(inputString[0]) + inputString.Substring(1).ToLower();
-            return transformed;
+            return char.ToUpper(inputString[0]) + inputString.Substring(1).ToLower();
         }
 
     }

@@ -52,7 +52,7 @@ namespace JalroRia.Controller
                 return;
             }
             // The barcode JSON is fetched but not logged or parsed.
-            var m_RFIDDataGroups = m_RegulaReader.CheckReaderResultJSON(18, 0, 0);
+            m_RegulaReader.CheckReaderResultJSON(18, 0, 0);
         }
     }
 }

@@ -124,7 +124,7 @@ namespace JalroRia.Controller
 
             if (m_RegulaReader.IsReaderResultTypeAvailable(TextResultType) > 0)
             {
-                dynamic json = ((READERDEMO.IRegulaReader)m_RegulaReader).CheckReaderResultJSON(TextResultType, 0, 0);
+                dynamic json = m_RegulaReader.CheckReaderResultJSON(TextResultType, 0, 0);
                 if(LoadConfig.GetLogOnCode().Equals("007"))
                 {
                     LoadConfig.Log.Debug(" *** Данные структуры TTextResult:");
@@ -143,7 +143,7 @@ namespace JalroRia.Controller
         {
             if (m_RegulaReader.IsReaderResultTypeAvailable(LexicalAnalyzeResultType) > 0)
             {
-                dynamic result = ((READERDEMO.IRegulaReader)m_RegulaReader).CheckReaderResultJSON(LexicalAnalyzeResultType, 0, 0);
+                dynamic result = m_RegulaReader.CheckReaderResultJSON(LexicalAnalyzeResultType, 0, 0);
 
                 if (LoadConfig.GetLogOnCode().Equals("007"))
                     LoadConfig.Log.Debug(result);
@@ -171,7 +171,7 @@ namespace JalroRia.Controller
         {
             if (m_RegulaReader.IsReaderResultTypeAvailable(BsiDataResultType) > 0)
             {
-                dynamic xml = ((READERDEMO.IRegulaReader)m_RegulaReader).CheckReaderResultXML(BsiDataResultType, 0, 0);
+                dynamic xml = m_RegulaReader.CheckReaderResultXML(BsiDataResultType, 0, 0);
 
                 if (LoadConfig.GetLogOnCode().Equals("007"))
                     LoadConfig.Log.Debug(xml);

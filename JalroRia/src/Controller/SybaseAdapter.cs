@@ -67,8 +67,7 @@ namespace JalroRia.Controller
             OdbcConnection conn = null;
             try
             {
-                string connectionString = LoadConfig.GetOdbcConnectionString();
-                conn = new OdbcConnection(connectionString); 
+                conn = new OdbcConnection(LoadConfig.GetOdbcConnectionString()); 
                 return conn;
             }
             catch (Exception e)
@@ -310,7 +309,7 @@ namespace JalroRia.Controller
                     List<int> rez = Conn.Query<int>("select ID from RequlaProxy where IdentityDocSeries = ? and IdentityDocNumber = ?", new { IdentityDocSeries = data.IdentityDocSeries, IdentityDocNumber = data.IdentityDocNumber }).ToList();
                     foreach (var id in rez)
                     {
-                        int cnta = Conn.Execute("update RequlaProxy set IdentityDocCodeSubDivisions = ?, IdentityDocWhoGive = ?, StatusExporte =? where ID = ?", new { IdentityDocCodeSubDivisions = data.IdentityDocCodeSubDivisions, whoGive, StatusExporte = StatusExporte.Updated, Id = id });
+                        Conn.Execute("update RequlaProxy set IdentityDocCodeSubDivisions = ?, IdentityDocWhoGive = ?, StatusExporte =? where ID = ?", new { IdentityDocCodeSubDivisions = data.IdentityDocCodeSubDivisions, whoGive, StatusExporte = StatusExporte.Updated, Id = id });
                     }
                 }
                 catch (Exception e)
