@@ -52,10 +52,10 @@ namespace JalroRia.Controller
                 }
 
                 //// Document_Type
-                iCount = m_RegulaReader.IsReaderResultTypeAvailable(8);
+                iCount = m_RegulaReader.IsReaderResultTypeAvailable((int)eCheckType.ChT_DocumentType);
                 if (iCount > 0)
                 {
-                    var json = m_RegulaReader.CheckReaderResultJSON(8, 0, 0);
+                    var json = m_RegulaReader.CheckReaderResultJSON((int)eCheckType.ChT_DocumentType, 0, 0);
                     LoadConfig.Log.Debug(json);
                     Console.WriteLine(json);
                     var docType = DocType.FromJson(json);
@@ -71,12 +71,12 @@ namespace JalroRia.Controller
                 }
 
                 //// DocumentFieldAnalysisInfo
-                iCount = m_RegulaReader.IsReaderResultTypeAvailable(15);
+                iCount = m_RegulaReader.IsReaderResultTypeAvailable(LexicalAnalyzeResultType);
                 if (iCount > 0)
                 {
                     // The same XmlDocument is reused. LoadXml replaces its whole content, so the
                     // authenticity section below starts from a fresh tree.
-                    doc.LoadXml(m_RegulaReader.CheckReaderResultXML(15, 0, 0));
+                    doc.LoadXml(m_RegulaReader.CheckReaderResultXML(LexicalAnalyzeResultType, 0, 0));
                     lst = doc.GetElementsByTagName("Document_Field_Analysis_Info");
                     for (int docindex = 0; docindex < lst.Count; docindex++)
                     {
@@ -127,23 +127,23 @@ namespace JalroRia.Controller
                     }
                     // The same result type is fetched a second time as JSON, so the raw payload
                     // reaches both the log and the console.
-                    var json = m_RegulaReader.CheckReaderResultJSON(15, 0, 0);
+                    var json = m_RegulaReader.CheckReaderResultJSON(LexicalAnalyzeResultType, 0, 0);
                     LoadConfig.Log.Debug(json);
                     Console.WriteLine(json);
                 }
 
 
                 //// Document_Graphics_Text_Field
-                iCount = m_RegulaReader.IsReaderResultTypeAvailable(6);
+                iCount = m_RegulaReader.IsReaderResultTypeAvailable((int)eCheckType.ChT_Visual);
                 if (iCount > 0)
                 {
                     // This overwrites the availability count with the count from
                     // CheckReaderResult. The portrait is requested only when that second call
                     // reports something.
-                    iCount = m_RegulaReader.CheckReaderResult(6, 0, 0, "");
+                    iCount = m_RegulaReader.CheckReaderResult((int)eCheckType.ChT_Visual, 0, 0, "");
                     if (iCount > 0)
                     {
-                        var image = m_RegulaReader.GetReaderGraphicsBitmapByFieldType(201); //IDC_PORTRAIT
+                        var image = m_RegulaReader.GetReaderGraphicsBitmapByFieldType((int)eGraphicFieldType.gftPortrait); //IDC_PORTRAIT
                         // The reader returns DBNull when no portrait exists for the field type.
                         // Any other value is treated as image bytes.
                         if (!(image is System.DBNull))
@@ -157,10 +157,10 @@ namespace JalroRia.Controller
                 {
                     // Unlike the other sections, this one has no IsReaderResultTypeAvailable gate.
                     // It relies on CheckRFIDResult alone returning a positive count.
-                    iCount = m_RegulaReader.CheckRFIDResult(103, 0, "");
+                    iCount = m_RegulaReader.CheckRFIDResult((int)eRPRM.ePrRFID_Image, 0, "");
                     if (iCount > 0)
                     {
-                        var image = m_RegulaReader.GetRFIDGraphicsBitmapByFieldType(201); //IDC_PORTRAIT=201 
+                        var image = m_RegulaReader.GetRFIDGraphicsBitmapByFieldType((int)eGraphicFieldType.gftPortrait); //IDC_PORTRAIT=201 
                         if (!(image is System.DBNull))
                         {
                             new Bitmap(new MemoryStream(image)).Dispose();
